@@ -1,0 +1,8 @@
+namespace AppMovel.Models.ServicoGoogle
+{
+    public class Distance
+    {
+        public string text { get; set; }
+        public int value { get; set; }
+    }
+}
