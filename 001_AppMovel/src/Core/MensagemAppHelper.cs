@@ -21,12 +21,13 @@ namespace AppMovel.Core
 
         /// <summary>
         /// The local copy is replaced by the server's single message, in the order fetch, delete,
-        /// save. If GetMessage throws, nothing has been deleted yet. If Save fails, the old message
-        /// is already gone.
+        /// save. If GetMessage fails (null), nothing is deleted and null is returned. If Save fails,
+        /// the old message is already gone.
         /// </summary>
         public MensagemApp AtualizarMensagemServidor()
         {
             MensagemApp mensagemServidor = _mensagensService.GetMessage();
+            if (mensagemServidor == null) return null;
             _mensagemAppDAO.DeleteAll();
             _mensagemAppDAO.Save(mensagemServidor);
             return mensagemServidor;

@@ -22,12 +22,13 @@ namespace AppMovel.Core
         }        
 
         /// <summary>
-        /// The order is fetch, attach distances, then replace. A failed fetch leaves the stored
-        /// units untouched.
+        /// The order is fetch, attach distances, then replace. A failed fetch (null) leaves the
+        /// stored units untouched and returns null.
         /// </summary>
         public List<Unidade> AtualizarUnidadesServidor()
         {
             List<Unidade> unidadesServidor = _unidadesService.GetAll();
+            if (unidadesServidor == null) return null;
             unidadesServidor = AssociarRotas(unidadesServidor);
             _unidadeDAO.DeleteAll();
             _unidadeDAO.SaveAll(unidadesServidor);

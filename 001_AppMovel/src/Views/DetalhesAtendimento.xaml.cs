@@ -2,18 +2,13 @@ using Xamarin.Forms;
 using AppMovel.Models;
 using System.Collections.Generic;
 using System;
-using ZXing.Net.Mobile.Forms;
 using AppMovel.Models.ServicoPulse.Pedido;
 using AppMovel.Data;
 using ZXing;
 using AppMovel.Core;
-using AppMovel.Service;
 using ImageCircle.Forms.Plugin.Abstractions;
-using AppMovel.Models.Exceptions;
 using AppMovel.Models.ServicoPulse;
 using AppMovel.Core.Utils;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Rg.Plugins.Popup.Services;
 
 namespace AppMovel.Views

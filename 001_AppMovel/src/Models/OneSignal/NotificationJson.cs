@@ -33,6 +33,8 @@ namespace AppMovel.Models.OneSignal
 
         [JsonProperty(PropertyName = "completed_at")]
         public long CompletedAt { get; set; }
+        [JsonProperty(PropertyName = "lida")]
+        public bool Lida { get; set; }
 
     }
 }

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using AppMovel.Models;
+using Plugin.Geolocator.Abstractions;
+
+namespace AppMovel.Core
+{
+    public static class Util
+    {
+        /// <summary>
+        /// Lê o xml no tipo pedido; xmlOriginal vai na mensagem quando não é possível ler.
+        /// </summary>
+        public static object XMLToObject(string xml, string xmlOriginal, Type tipo)
+        {
+            try
+            {
+                using (var leitor = new StringReader(xml))
+                    return new XmlSerializer(tipo).Deserialize(leitor);
+            }
+            catch (InvalidOperationException e)
+            {
+                throw new InvalidOperationException("XML inválido: " + xmlOriginal, e);
+            }
+        }
+
+        /// <summary>
+        /// Url do Distance Matrix da posição até cada unidade, na ordem da lista.
+        /// </summary>
+        public static string BuildUriGoogleMatrix(Position position, ObservableCollection<Unidade> unidades)
+        {
+            string Coordenadas(object latitude, object longitude) => string.Format(CultureInfo.InvariantCulture, "{0},{1}", latitude, longitude);
+            var destinos = string.Join("|", unidades.Select(u => Coordenadas(u.Latitude?.Trim(), u.Longitude?.Trim())));
+            return "https://maps.googleapis.com/maps/api/distancematrix/json?units=metric"
+                + "&origins=" + Coordenadas(position.Latitude, position.Longitude)
+                + "&destinations=" + destinos;
+        }
+
+        public static string BytesToBase64(byte[] bytes) => Convert.ToBase64String(bytes);
+
+        public static byte[] Base64ToBytes(string base64) => Convert.FromBase64String(base64);
+    }
+}
