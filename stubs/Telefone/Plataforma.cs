@@ -1,0 +1,213 @@
+// Stands in for the Android platform under Xamarin.Forms: the main thread (one loop with its own
+// SynchronizationContext), Device.Info, Device.PlatformServices and the system resources.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Telefone
+{
+    // O laço da thread principal: tudo que é trabalho de tela roda nele.
+    public sealed class Laco : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> fila = new BlockingCollection<Action>();
+        readonly Thread thread;
+        int pendentes;
+
+        // Chamado quando a fila esvazia (o "renderer" confere a tela).
+        public Action AoEsvaziar;
+        public Action<Exception> AoFalhar;
+
+        public Laco()
+        {
+            thread = new Thread(Rodar) { IsBackground = true, Name = "principal" };
+            thread.Start();
+        }
+
+        public bool NaThread => Thread.CurrentThread == thread;
+        public bool Ocioso => Volatile.Read(ref pendentes) == 0;
+
+        public void Postar(Action acao)
+        {
+            Interlocked.Increment(ref pendentes);
+            fila.Add(acao);
+        }
+
+        public override void Post(SendOrPostCallback d, object state) => Postar(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state) => Executar(() => { d(state); return 0; });
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        // Roda f no laço e devolve o resultado (as exceções voltam para quem chamou).
+        public T Executar<T>(Func<T> f)
+        {
+            if (NaThread)
+                return f();
+            T resultado = default;
+            Exception erro = null;
+            using (var feito = new ManualResetEventSlim())
+            {
+                Postar(() =>
+                {
+                    try { resultado = f(); }
+                    catch (Exception e) { erro = e; }
+                    finally { feito.Set(); }
+                });
+                if (!feito.Wait(TimeSpan.FromSeconds(30)))
+                    throw new TimeoutException("O laço principal não respondeu em 30 s.");
+            }
+            if (erro != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(erro).Throw();
+            return resultado;
+        }
+
+        void Proteger(Action acao)
+        {
+            try { acao(); }
+            catch (Exception e) { AoFalhar?.Invoke(e); }
+        }
+
+        void Rodar()
+        {
+            SetSynchronizationContext(this);
+            foreach (var acao in fila.GetConsumingEnumerable())
+            {
+                Proteger(acao);
+                if (fila.Count == 0 && AoEsvaziar != null)
+                    Proteger(AoEsvaziar);
+                Interlocked.Decrement(ref pendentes);
+            }
+        }
+    }
+
+    // Conta as requisições HTTP em andamento (eventos do HttpClient).
+    sealed class ContadorHttp : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        public static int EmAndamento;
+
+        public void OnNext(DiagnosticListener ouvinte)
+        {
+            if (ouvinte.Name == "HttpHandlerDiagnosticListener")
+                ouvinte.Subscribe(this, (nome, a, b) => true);
+        }
+
+        public void OnNext(KeyValuePair<string, object> evento)
+        {
+            if (evento.Key == "System.Net.Http.HttpRequestOut.Start")
+                Interlocked.Increment(ref EmAndamento);
+            else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop")
+                Interlocked.Decrement(ref EmAndamento);
+        }
+
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
+    }
+
+    sealed class InfoAparelho : DeviceInfo
+    {
+        public override Size PixelScreenSize => new Size(1080, 2340);
+        public override Size ScaledScreenSize => new Size(360, 780);
+        public override double ScalingFactor => 3;
+    }
+
+    sealed class RecursosSistema : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+
+    // Animações: o relógio bate a cada 16 ms no laço.
+    sealed class RelogioLaco : Ticker
+    {
+        Timer timer;
+        protected override void EnableTimer() =>
+            timer = new Timer(_ => Plataforma.Laco.Postar(() => SendSignals()), null, 16, 16);
+        protected override void DisableTimer() => timer?.Dispose();
+    }
+
+    public sealed class Plataforma : IPlatformServices
+    {
+        public static Laco Laco { get; private set; }
+        static readonly object trava = new object();
+
+        // Monta a plataforma uma vez por processo.
+        public static void Iniciar()
+        {
+            lock (trava)
+            {
+                if (Laco != null)
+                    return;
+                Laco = new Laco();
+                DiagnosticListener.AllListeners.Subscribe(new ContadorHttp());
+                Laco.Executar(() =>
+                {
+                    Device.Info = new InfoAparelho();
+                    Device.PlatformServices = new Plataforma();
+                    Device.SetIdiom(TargetIdiom.Phone);
+                    DependencyService.Register<ISystemResourcesProvider, RecursosSistema>();
+                    Cabeca.Registrar();
+                    return 0;
+                });
+            }
+        }
+
+        public bool IsInvokeRequired => !Laco.NaThread;
+        public string RuntimePlatform => Device.Android;
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+
+        public void BeginInvokeOnMainThread(Action action) => Laco.Postar(action);
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => Laco.Postar(() =>
+            {
+                if (callback())
+                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                else
+                    timer.Dispose();
+            }), null, interval, Timeout.InfiniteTimeSpan);
+        }
+
+        public Ticker CreateTicker() => new RelogioLaco();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public string GetHash(string input) => GetMD5Hash(input);
+        public string GetMD5Hash(string input) =>
+            Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small: return 12;
+                case NamedSize.Medium: return 16;
+                case NamedSize.Large: return 20;
+                case NamedSize.Title: return 24;
+                case NamedSize.Caption: return 12;
+                default: return 14;
+            }
+        }
+
+        public Color GetNamedColor(string name) => Color.Default;
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
+
+        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
+            await new HttpClient().GetStreamAsync(uri, cancellationToken);
+
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+
+        public void OpenUriAction(Uri uri) => Cabeca.AbrirUri(uri);
+
+        public void QuitApplication() => Cabeca.Avisar("O app pediu para fechar.");
+    }
+}
