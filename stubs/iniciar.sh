@@ -3,6 +3,6 @@
 # Uso: bash stubs/iniciar.sh [Laboratorio] [--gps LAT,LNG] [--negar PERMISSAO] [--offline] [--android N] [--dados PASTA]
 set -e
 cd "$(dirname "${BASH_SOURCE[0]}")/.."
-source stubs/ambiente.sh
 dotnet build stubs/Telefone/Telefone.csproj -nologo -v q > /dev/null
+source stubs/ambiente.sh
 dotnet stubs/Telefone/bin/Debug/net10.0/Telefone.dll "$@"

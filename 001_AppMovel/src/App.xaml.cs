@@ -205,8 +205,9 @@ namespace AppMovel
             if (!string.IsNullOrWhiteSpace(config.OneSignalId))
             {
                 OneSignal.Default.Initialize(config.OneSignalId);
-                OneSignal.Default.NotificationOpened += HandleNotificationOpened;
+                // Guarda a notificação antes de abri-la, para que HandleNotificationOpened a marque como lida
                 OneSignal.Default.NotificationOpened += HandleNotificationReceived;
+                OneSignal.Default.NotificationOpened += HandleNotificationOpened;
             }
 
             IdsAvailable(OneSignal.Default.PushSubscriptionState.userId, OneSignal.Default.PushSubscriptionState.pushToken);

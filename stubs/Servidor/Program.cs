@@ -135,7 +135,7 @@ app.MapGet("/Servico/Clientes", (HttpRequest req, string prestadorId, string cli
 app.MapGet("/app/Unidades/{id}", (string id) => Lab(id) is { } lab ? Results.Json(lab.Unidades) : Results.NotFound());
 app.MapGet("/app/Mensagens/{id}", (string id) => Lab(id) is { } lab ? Results.Json(lab.Mensagem) : Results.NotFound());
 
-// Notificações do usuário (data.user_name = e-mail); lida e apagada ficam em memória
+// Notificações (data.user_name = e-mail); cada usuário marca e apaga as suas; lida e apagada ficam em memória
 List<JsonObject> Notificacoes(Laboratorio lab, Usuario u) =>
     lab.Notificacoes.Where(n => string.Equals((string)n["data"]["user_name"], u.Email, StringComparison.OrdinalIgnoreCase)).ToList();
 
@@ -146,7 +146,8 @@ app.MapGet("/app/notificacao", (HttpRequest req, string prestadorId) =>
     if (u == null) return Results.Unauthorized();
     lock (lab.Notificacoes)
     {
-        var lista = Notificacoes(lab, u).Select(n => n.DeepClone()).ToList();
+        // Como a lista do OneSignal: as notificações do app; o aparelho guarda as das contas logadas nele
+        var lista = lab.Notificacoes.Select(n => n.DeepClone()).ToList();
         return Results.Json(new { total_count = lista.Count, offset = 0, limit = 50, notifications = lista });
     }
 });

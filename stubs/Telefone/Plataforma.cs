@@ -1,12 +1,14 @@
 // Stands in for the Android platform under Xamarin.Forms: the main thread (one loop with its own
 // SynchronizationContext), Device.Info, Device.PlatformServices and the system resources.
 using System;
+using System.Globalization;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -16,15 +18,14 @@ using Xamarin.Forms.Internals;
 
 namespace Telefone
 {
-    // O laço da thread principal: tudo que é trabalho de tela roda nele.
+    // O laço da thread principal: todo trabalho de tela roda nele.
     public sealed class Laco : SynchronizationContext
     {
         readonly BlockingCollection<Action> fila = new BlockingCollection<Action>();
         readonly Thread thread;
         int pendentes;
 
-        // Chamado quando a fila esvazia (o "renderer" confere a tela).
-        public Action AoEsvaziar;
+        public Action AoEsvaziar;   // o "renderer" confere a tela quando a fila esvazia
         public Action<Exception> AoFalhar;
 
         public Laco()
@@ -43,38 +44,29 @@ namespace Telefone
         }
 
         public override void Post(SendOrPostCallback d, object state) => Postar(() => d(state));
-
         public override void Send(SendOrPostCallback d, object state) => Executar(() => { d(state); return 0; });
-
         public override SynchronizationContext CreateCopy() => this;
 
-        // Roda f no laço e devolve o resultado (as exceções voltam para quem chamou).
+        // Roda f no laço e devolve o resultado; as exceções voltam para quem chamou.
         public T Executar<T>(Func<T> f)
         {
             if (NaThread)
                 return f();
             T resultado = default;
-            Exception erro = null;
+            ExceptionDispatchInfo erro = null;
             using (var feito = new ManualResetEventSlim())
             {
                 Postar(() =>
                 {
                     try { resultado = f(); }
-                    catch (Exception e) { erro = e; }
+                    catch (Exception e) { erro = ExceptionDispatchInfo.Capture(e); }
                     finally { feito.Set(); }
                 });
                 if (!feito.Wait(TimeSpan.FromSeconds(30)))
                     throw new TimeoutException("O laço principal não respondeu em 30 s.");
             }
-            if (erro != null)
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(erro).Throw();
+            erro?.Throw();
             return resultado;
-        }
-
-        void Proteger(Action acao)
-        {
-            try { acao(); }
-            catch (Exception e) { AoFalhar?.Invoke(e); }
         }
 
         void Rodar()
@@ -87,6 +79,12 @@ namespace Telefone
                     Proteger(AoEsvaziar);
                 Interlocked.Decrement(ref pendentes);
             }
+        }
+
+        void Proteger(Action acao)
+        {
+            try { acao(); }
+            catch (Exception e) { AoFalhar?.Invoke(e); }
         }
     }
 
@@ -129,23 +127,23 @@ namespace Telefone
     sealed class RelogioLaco : Ticker
     {
         Timer timer;
-        protected override void EnableTimer() =>
-            timer = new Timer(_ => Plataforma.Laco.Postar(() => SendSignals()), null, 16, 16);
+        protected override void EnableTimer() => timer = new Timer(_ => Plataforma.Laco.Postar(() => SendSignals()), null, 16, 16);
         protected override void DisableTimer() => timer?.Dispose();
     }
 
     public sealed class Plataforma : IPlatformServices
     {
         public static Laco Laco { get; private set; }
-        static readonly object trava = new object();
 
         // Monta a plataforma uma vez por processo.
         public static void Iniciar()
         {
-            lock (trava)
+            lock (typeof(Plataforma))
             {
                 if (Laco != null)
                     return;
+                // Um telefone brasileiro: datas e números em pt-BR
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
                 Laco = new Laco();
                 DiagnosticListener.AllListeners.Subscribe(new ContadorHttp());
                 Laco.Executar(() =>
@@ -163,7 +161,6 @@ namespace Telefone
         public bool IsInvokeRequired => !Laco.NaThread;
         public string RuntimePlatform => Device.Android;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
-
         public void BeginInvokeOnMainThread(Action action) => Laco.Postar(action);
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
@@ -181,33 +178,23 @@ namespace Telefone
         public Ticker CreateTicker() => new RelogioLaco();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
         public string GetHash(string input) => GetMD5Hash(input);
-        public string GetMD5Hash(string input) =>
-            Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
+        public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
 
-        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
         {
-            switch (size)
-            {
-                case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 12;
-                case NamedSize.Medium: return 16;
-                case NamedSize.Large: return 20;
-                case NamedSize.Title: return 24;
-                case NamedSize.Caption: return 12;
-                default: return 14;
-            }
-        }
+            NamedSize.Micro => 10,
+            NamedSize.Small or NamedSize.Caption => 12,
+            NamedSize.Medium or NamedSize.Body or NamedSize.Subtitle => 16,
+            NamedSize.Large => 20,
+            NamedSize.Title => 24,
+            _ => 14
+        };
 
         public Color GetNamedColor(string name) => Color.Default;
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
-
-        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
-            await new HttpClient().GetStreamAsync(uri, cancellationToken);
-
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-
         public void OpenUriAction(Uri uri) => Cabeca.AbrirUri(uri);
-
         public void QuitApplication() => Cabeca.Avisar("O app pediu para fechar.");
     }
 }
