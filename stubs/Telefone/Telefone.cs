@@ -38,6 +38,7 @@ namespace Telefone
         readonly bool pastaTemporaria;
         List<Action<string>> acoes = new List<Action<string>>();
         List<Page> visiveis = new List<Page>();
+        readonly HashSet<Element> vigiados = new HashSet<Element>();
         bool encerrado;
 
         public Telefone(string lab = "Beltalio", string pastaDados = null)
@@ -62,6 +63,17 @@ namespace Telefone
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (p, a) =>
                     NovoPedido(p, "Escolha: " + a.Title, new[] { a.Destruction }.Concat(a.Buttons ?? new string[0]).Append(a.Cancel).ToArray(), (i, opcao) => a.SetResult(opcao)));
                 App = new AppMovel.App(ConfiguracaoFactory.ObterConfiguracao(laboratorio));
+                // Como um renderizador, avisa a página que aparece ou some já durante a navegação
+                App.ModalPushed += (s, e) => Conferir();
+                App.ModalPopped += (s, e) => Conferir();
+                App.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName != nameof(Application.MainPage)) return;
+                    Vigiar(App.MainPage);
+                    Conferir();
+                };
+                App.DescendantAdded += (s, e) => Vigiar(e.Element);
+                Vigiar(App);
                 App.SendStart();
                 return 0;
             });
@@ -231,6 +243,22 @@ namespace Telefone
                 foreach (var p in visiveis.Except(antigas).ToList())
                     p.SendAppearing();
             }
+        }
+
+        void Vigiar(Element elemento)
+        {
+            if (!vigiados.Add(elemento))
+                return;
+            if (elemento is NavigationPage nav)
+            {
+                nav.Pushed += (s, e) => Conferir();
+                nav.Popped += (s, e) => Conferir();
+                nav.PoppedToRoot += (s, e) => Conferir();
+            }
+            else if (elemento is TabbedPage abas)
+                abas.CurrentPageChanged += (s, e) => Conferir();
+            foreach (var filho in ((IElementController)elemento).LogicalChildren)
+                Vigiar(filho);
         }
 
         void Voltar()

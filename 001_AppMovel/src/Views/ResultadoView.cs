@@ -41,7 +41,7 @@ namespace AppMovel.Views
                     return;
                 }
 
-                // Sem documento: volta para a página de baixo, que avisa o usuário
+                // Sem documento: volta para a página de baixo, que avisa o usuário quando reaparece
                 await Navigation.PopAsync();
                 MessagingCenter.Send("O resultado desse atendimento ainda não está disponível.", "AtendimentoSemPdf");
             }
