@@ -41,15 +41,16 @@ namespace AppMovel.Views
                     return;
                 }
 
-                // Sem documento: volta para a página de baixo, que avisa o usuário
+                // Sem documento: avisa aqui antes de voltar; uma mensagem para a página de baixo se perderia,
+                // pois ela só volta a assinar as mensagens quando reaparece
+                await DisplayAlert("Ops!", "O resultado desse atendimento ainda não está disponível.", "ok");
                 await Navigation.PopAsync();
-                MessagingCenter.Send("O resultado desse atendimento ainda não está disponível.", "AtendimentoSemPdf");
             }
-            catch (ConexaoException e)
+            catch (ConexaoException)
             {
                 _carregando.IsRunning = false;
+                await DisplayAlert("Ops!", "Ocorreu um erro durante a comunicação com o servidor.\r\nPor favor tente novamente mais tarde.", "OK");
                 await Navigation.PopAsync();
-                MessagingCenter.Send<Exception>(e, "ErroDuranteAConexao");
             }
         }
     }
