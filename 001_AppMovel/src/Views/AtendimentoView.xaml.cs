@@ -99,6 +99,8 @@ namespace AppMovel.Views
 
             MessagingCenter.Subscribe<PdfDocEntity>(this, "NotificacaoPushResultadoAtendimentoMessage", pdfDocEntity =>
             {
+                // Aberto aqui, não fica para o próximo RedirectToView abrir de novo
+                NotificacaoPush.PdfDocEntity = null;
                 Navigation.PushAsync(new ResultadoView(pdfDocEntity));
             });
         }
