@@ -27,7 +27,7 @@ namespace AppMovel.Tests
         }
 
         // Cada linha como uma pessoa digitaria; devolve a última tela
-        protected string Entrar(params string[] linhas) => linhas.Select(Tel.Entrar).LastOrDefault() ?? Tel.Tela;
+        protected string Entrar(params string[] linhas) => linhas.Select(Tel.Entrar).ToList().LastOrDefault() ?? Tel.Tela;
 
         protected string Logar(string usuario, string senha) => Entrar($"1 {usuario}", $"2 {senha}", "3");
 
