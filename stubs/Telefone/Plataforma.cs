@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -88,27 +89,25 @@ namespace Telefone
         }
     }
 
-    // Conta as requisições HTTP em andamento (eventos do HttpClient).
-    sealed class ContadorHttp : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    // Conta as requisições HTTP em andamento (eventos do HttpClient), até o corpo da resposta lido:
+    // o fim do handler (HttpRequestOut.Stop) vem antes disso.
+    sealed class ContadorHttp : EventListener
     {
         public static int EmAndamento;
 
-        public void OnNext(DiagnosticListener ouvinte)
+        protected override void OnEventSourceCreated(EventSource fonte)
         {
-            if (ouvinte.Name == "HttpHandlerDiagnosticListener")
-                ouvinte.Subscribe(this, (nome, a, b) => true);
+            if (fonte.Name == "System.Net.Http")
+                EnableEvents(fonte, EventLevel.Informational);
         }
 
-        public void OnNext(KeyValuePair<string, object> evento)
+        protected override void OnEventWritten(EventWrittenEventArgs evento)
         {
-            if (evento.Key == "System.Net.Http.HttpRequestOut.Start")
+            if (evento.EventName == "RequestStart")
                 Interlocked.Increment(ref EmAndamento);
-            else if (evento.Key == "System.Net.Http.HttpRequestOut.Stop")
+            else if (evento.EventName == "RequestStop")
                 Interlocked.Decrement(ref EmAndamento);
         }
-
-        public void OnCompleted() { }
-        public void OnError(Exception error) { }
     }
 
     sealed class InfoAparelho : DeviceInfo
@@ -134,6 +133,7 @@ namespace Telefone
     public sealed class Plataforma : IPlatformServices
     {
         public static Laco Laco { get; private set; }
+        static ContadorHttp contador;
 
         // Monta a plataforma uma vez por processo.
         public static void Iniciar()
@@ -145,7 +145,7 @@ namespace Telefone
                 // Um telefone brasileiro: datas e números em pt-BR
                 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
                 Laco = new Laco();
-                DiagnosticListener.AllListeners.Subscribe(new ContadorHttp());
+                contador = new ContadorHttp();
                 Laco.Executar(() =>
                 {
                     Device.Info = new InfoAparelho();
