@@ -54,9 +54,6 @@ namespace AppMovel.Tests
             NoLaco(() => { new UnidadeDAO().DeleteAll(); return 0; });
             Aparelho.Posicao = (-8.0631, -34.8711);
             var tela = Entrar(Numero("Conheça nossas unidades"));
-            // A busca roda em Task.Run e grava no SQLite depois do HTTP: o telefone não a espera
-            for (var i = 0; i < 40 && !tela.Contains("13,0 km"); i++)
-                tela = Entrar("");
             Assert.Matches(@"Piedade, Jaboatão .* 13,0 km - Jaboatão", tela);
             Assert.Equal(3, NoLaco(() => new UnidadeDAO().GetAll().Count));
             Assert.Equal(DateTime.Today, NoLaco(() => new RegistroDadosDAO().First().UltimoAcesso.Date));

@@ -40,10 +40,11 @@ namespace AppMovel.ViewModels
         /// <summary>
         /// Busca a mensagem no servidor; numa falha fica a que está guardada.
         /// </summary>
-        public async Task AtualizarMensagem()
+        public Task AtualizarMensagem()
         {
-            var mensagem = await Task.Run(() => new MensagemAppHelper().AtualizarMensagemServidor());
+            var mensagem = new MensagemAppHelper().AtualizarMensagemServidor();
             MensagemApp = mensagem ?? new MensagemAppDAO().GetMessage();
+            return Task.CompletedTask;
         }
     }
 }

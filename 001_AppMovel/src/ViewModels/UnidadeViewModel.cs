@@ -36,7 +36,7 @@ namespace AppMovel.ViewModels
                 return;
             }
 
-            var unidades = await Task.Run(() => new UnidadesHelper().AtualizarUnidadesServidor());
+            var unidades = new UnidadesHelper().AtualizarUnidadesServidor();
             if (unidades != null)
                 Unidades = new ObservableCollection<Unidade>(unidades);
 
