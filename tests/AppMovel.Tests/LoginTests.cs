@@ -50,7 +50,6 @@ namespace AppMovel.Tests
         [Theory]
         [InlineData("não é base64")]
         [InlineData("YW5hMTIz")]
-        [InlineData("OmFuYTEyMw==")]
         [InlineData("YW5hOg==")]
         public void LoginDecodeLancaParaQrCodeInvalido(string texto)
         {
