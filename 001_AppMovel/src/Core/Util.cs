@@ -3,9 +3,14 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Xml.Serialization;
 using AppMovel.Models;
+using Microsoft.AppCenter.Crashes;
+using Newtonsoft.Json;
+using Plugin.Connectivity;
 using Plugin.Geolocator.Abstractions;
+using Xamarin.Forms;
 
 namespace AppMovel.Core
 {
@@ -37,6 +42,29 @@ namespace AppMovel.Core
             return "https://maps.googleapis.com/maps/api/distancematrix/json?units=metric"
                 + "&origins=" + Coordenadas(position.Latitude, position.Longitude)
                 + "&destinations=" + destinos;
+        }
+
+        /// <summary>
+        /// GET síncrono do json na url do recurso do App. Em qualquer falha, ou offline, devolve null.
+        /// </summary>
+        public static T ObterJson<T>(string recursoUrl) where T : class
+        {
+            if (!CrossConnectivity.Current.IsConnected)
+                return null;
+
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    var url = Application.Current.Resources[recursoUrl] as string;
+                    return JsonConvert.DeserializeObject<T>(client.GetStringAsync(url).GetAwaiter().GetResult());
+                }
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
+                return null;
+            }
         }
 
         public static string BytesToBase64(byte[] bytes) => Convert.ToBase64String(bytes);
