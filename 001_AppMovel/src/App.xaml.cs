@@ -180,7 +180,8 @@ namespace AppMovel
                 DataString = DateTime.Now.ToString("g")
             };
 
-            new NotificacaoDAO().Save(notificacao);
+            // A sincronização pode já ter guardado essa notificação: não a duplica
+            new NotificacaoDAO().OneSignalSave(notificacao);
         }
 
         private void Configurar(Configuracao config)

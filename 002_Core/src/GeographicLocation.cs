@@ -10,10 +10,10 @@ namespace Core
     {
         public GeographicLocation(double latitude, double longitude) : this()
         {
-            // The modulo keeps the sign, so 95 becomes 5 and -95 becomes -5. It wraps the value
-            // rather than clamping it, and exactly 90 or 180 becomes 0.
-            Latitude = latitude % 90.0;
-            Longitude = longitude % 180.0;
+            // Latitude is clamped to the poles; longitude wraps into -180..180, so 190 becomes
+            // -170 and exactly 180 stays 180.
+            Latitude = Math.Max(-90.0, Math.Min(90.0, latitude));
+            Longitude = Math.IEEERemainder(longitude, 360.0);
         }
 
         public double Latitude { get; private set; }

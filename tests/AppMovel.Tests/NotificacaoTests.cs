@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using AppMovel.Data;
 using AppMovel.Models;
+using OneSignalSDK.Xamarin;
 using Pacotes;
 using SQLite;
 using Xamarin.Forms;
@@ -80,6 +82,20 @@ namespace AppMovel.Tests
             tela = Entrar(Numero("ENTRAR"));
             Assert.Contains("== [4] Bruno Lima", tela);
             Assert.DoesNotContain("Resultado", tela);
+        }
+
+        [Fact]
+        public void PushDeUmaNotificacaoJaSincronizadaNaoADuplica()
+        {
+            Logar("ana.souza@exemplo.test", "ana123");
+            var dados = new Dictionary<string, object> { { "localizador_atendimento", "700101" }, { "user_name", "ana.souza@exemplo.test" } };
+            NoLaco(() =>
+            {
+                new NotificacaoDAO().OneSignalSave(new Notificacao { NotificationId = "sincronizada", UserName = "ana.souza@exemplo.test", LocalizadorExecucao = "700101" });
+                OneSignal.Default.AbrirNotificacao("sincronizada", "Resultado disponível", "O resultado do seu atendimento está disponível.", dados);
+                return 0;
+            });
+            Assert.True(NoLaco(() => new NotificacaoDAO().Listartodas().Single(n => n.NotificationId == "sincronizada").Lida));
         }
 
         [Fact]

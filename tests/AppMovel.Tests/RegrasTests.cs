@@ -39,7 +39,8 @@ namespace AppMovel.Tests
         [Theory]
         [InlineData(-8.0631, -34.8711, "8°3′47″S 34°52′16″W")]
         [InlineData(10.99999, 0.5, "11°0′0″N 0°30′0″E")]
-        [InlineData(95, -190, "5°0′0″N 10°0′0″W")]
+        [InlineData(90, 190, "90°0′0″N 170°0′0″W")]
+        [InlineData(-95, 180, "90°0′0″S 180°0′0″E")]
         public void GeographicLocationEscreveGrausMinutosSegundosEHemisferio(double latitude, double longitude, string texto)
         {
             Assert.Equal(texto, new GeographicLocation(latitude, longitude).ToString());

@@ -4,6 +4,8 @@ using System.Linq;
 using AppMovel.Data;
 using OneSignalSDK.Xamarin;
 using SkiaSharp;
+using SQLite;
+using Xamarin.Forms;
 using Xunit;
 
 namespace AppMovel.Tests
@@ -60,6 +62,11 @@ namespace AppMovel.Tests
             Assert.DoesNotContain("Abas:", tela);
             Assert.Null(NoLaco(() => new UsuarioDAO().GetUsuarioLogado()));
             Assert.Equal("Ana Souza", NoLaco(() => new UsuarioDAO().TodosOsUsuariosLogados().Single().Nome));
+
+            // A senha mudou no servidor desde que a conta foi guardada: entrar com a nova não duplica a conta
+            NoLaco(() => new SQLiteConnection((string)Application.Current.Resources["PathDatabase"]).Execute("UPDATE Usuario SET Senha = 'antiga'"));
+            Assert.Contains("[1] Atendimentos (atual)", Logar("ana.souza@exemplo.test", "ana123"));
+            Assert.Equal("ana123", NoLaco(() => new UsuarioDAO().TodosOsUsuariosLogados().Single().Senha));
         }
 
         [Fact]

@@ -61,8 +61,11 @@ namespace AppMovel.Data
             {
                 Notificacao notificacaoBanco =
                     Database.Table<Notificacao>().FirstOrDefault(n => n.NotificationId == notificacao.NotificationId);
-                notificacaoBanco.Lida = true;
-                Save(notificacaoBanco);
+                if (notificacaoBanco != null)
+                {
+                    notificacaoBanco.Lida = true;
+                    Save(notificacaoBanco);
+                }
             }
 
             var notificacaoService = new NotificacaoService();

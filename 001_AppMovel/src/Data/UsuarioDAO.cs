@@ -74,10 +74,12 @@ namespace AppMovel.Data
         public void Login(Login login, UsuarioJson usuario, MenuViewModel titulo)
         {
             var userServico = Database.Table<Usuario>()
-                .FirstOrDefault(i => i.UserName == login.UserName.ToLower() && i.Senha == login.Senha);
+                .FirstOrDefault(i => i.UserName == login.UserName.ToLower());
 
             if (userServico != null)
             {
+                // O servidor acabou de aceitar a senha: guarda a atual, se foi trocada
+                userServico.Senha = login.Senha;
                 userServico.Logado = true;
                 userServico.Ativo = true;
                 userServico.Visao = usuario.Visao;
@@ -185,13 +187,15 @@ namespace AppMovel.Data
         {
             if (file == null) return;
 
-            var stream = file.GetStream();
-            IEditableImage image = await CrossImageEdit.Current.CreateImageAsync(stream);
-            image.Resize(480);
-            var usuario = GetUsuarioLogado();
-            usuario.FotoPerfil = Util.BytesToBase64(image.ToPng());
-            file.Dispose();
-            Save(usuario);
+            using (file)
+            using (var stream = file.GetStream())
+            {
+                IEditableImage image = await CrossImageEdit.Current.CreateImageAsync(stream);
+                image.Resize(480);
+                var usuario = GetUsuarioLogado();
+                usuario.FotoPerfil = Util.BytesToBase64(image.ToPng());
+                Save(usuario);
+            }
         }
         
         public void Remove(Usuario usuario)

@@ -112,7 +112,7 @@ namespace AppMovel.Views
             }
             catch (NullReferenceException)
             {
-                //its on purpose
+                await DisplayAlert("Erro de Autenticação", "Não foi possível entrar com esse QR Code.", "OK");
             }
             catch (ConexaoException e)
             {

@@ -22,7 +22,7 @@ namespace AppMovel.Views
             this.InitializeComponent();
             this.BuildMenu();
             this.Redirect(viewModel);
-            this.BarBackgroundColor = new Color(240, 240, 240);
+            this.BarBackgroundColor = Color.FromRgb(240, 240, 240);
             // The repeat window is static and starts 11 seconds ahead, so for about 21 seconds
             // after this page is built, a repeat of the last alert from any earlier instance is
             // dropped.

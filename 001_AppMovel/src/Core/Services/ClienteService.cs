@@ -81,7 +81,7 @@ namespace AppMovel.Core.Services
 
             // With a blank name, every client of the provider is requested.
             if (!string.IsNullOrWhiteSpace(filter.ClienteNome))
-                url += $"&clienteNome={filter.ClienteNome}";
+                url += $"&clienteNome={Uri.EscapeDataString(filter.ClienteNome)}";
 
             return new Uri(url);
         }
