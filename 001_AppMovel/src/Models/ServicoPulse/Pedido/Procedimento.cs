@@ -5,8 +5,8 @@ namespace AppMovel.Models.ServicoPulse.Pedido
 {
     public class Procedimento
     {
-        private string IconSolid => (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"];
-        private string IconRegular => (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeRegular"];
+        private string IconSolid => (OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"];
+        private string IconRegular => (OnPlatform<string>)Application.Current.Resources["FontAwesomeRegular"];
 
         public virtual string Descricao { get; set; }
 
