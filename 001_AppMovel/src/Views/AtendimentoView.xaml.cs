@@ -289,10 +289,10 @@ namespace AppMovel.Views
                 {
                     // Relies on the resource listing Android first and iOS second; other platforms
                     // keep the empty string.
-                    case "Android":
+                    case Device.Android:
                         fontFamilyAwesome = (string)fontAwesome.Platforms[0].Value;
                         break;
-                    case "iOS":
+                    case Device.iOS:
                         fontFamilyAwesome = (string)fontAwesome.Platforms[1].Value;
                         break;
                 }
