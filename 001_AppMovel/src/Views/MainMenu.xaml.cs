@@ -163,14 +163,14 @@ namespace AppMovel.Views
 
         private void AddMenuPaciente()
         {
-            var atendimentos = new NavigationPage(new Medico.MedicoMenu())
+            var pacientes = new NavigationPage(new Medico.MedicoMenu())
             {
                 BarTextColor = Color.White,
                 Title = "Pacientes",
                 IconImageSource = "ic_users.png",
                 BarBackgroundColor = _barBackgroundColor
             };
-            this.Children.Add(atendimentos);
+            this.Children.Add(pacientes);
         }
 
         private void AddMenuUnidade()
