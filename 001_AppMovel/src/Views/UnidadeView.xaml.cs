@@ -107,10 +107,8 @@ namespace AppMovel.Views
                     return;
                 }
 
-                // The coordinates are already strings, so these calls only copy them into the URIs
-                // unchanged.
-                var latitude = unidade.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                var longitude = unidade.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                var latitude = unidade.Latitude;
+                var longitude = unidade.Longitude;
 
                 switch (Device.RuntimePlatform)
                 {
