@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
 using System.Xml.Serialization;
 using AppMovel.Models;
 using Microsoft.AppCenter.Crashes;
@@ -65,6 +67,17 @@ namespace AppMovel.Core
                 Crashes.TrackError(e);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// HttpClient com o Basic auth do login, como o servidor do laboratório pede.
+        /// </summary>
+        public static HttpClient CriarCliente(Login login)
+        {
+            var client = new HttpClient();
+            var authToken = Encoding.ASCII.GetBytes($"{login.UserName}:{login.Senha}");
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authToken));
+            return client;
         }
 
         public static string BytesToBase64(byte[] bytes) => Convert.ToBase64String(bytes);

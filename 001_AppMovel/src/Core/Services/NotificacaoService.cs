@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Threading.Tasks;
 using AppMovel.Core.Exeception;
 using AppMovel.Models;
@@ -35,7 +32,7 @@ namespace AppMovel.Core.Services
             if (!CrossConnectivity.Current.IsConnected)
                 throw new ConexaoException("Ocorreu um erro de comunicação com o servidor.\r\nPor favor verifique a sua conexão e tente novamente mais tarde.");
 
-            using (var client = CriarCliente(login))
+            using (var client = Util.CriarCliente(login))
             {
                 string json = client.GetStringAsync($"{UrlNotificacao}?prestadorId={login.CodigoPrestador}").GetAwaiter().GetResult();
                 var grupo = JsonConvert.DeserializeObject<NotificacaoGroupJson>(json);
@@ -61,7 +58,7 @@ namespace AppMovel.Core.Services
         {
             try
             {
-                using (var client = CriarCliente(login))
+                using (var client = Util.CriarCliente(login))
                     await client.PostAsync($"{UrlNotificacao}/{notificacao.NotificationId}/lida?prestadorId={login.CodigoPrestador}", null);
             }
             catch (Exception e)
@@ -80,7 +77,7 @@ namespace AppMovel.Core.Services
 
             try
             {
-                using (var client = CriarCliente(login))
+                using (var client = Util.CriarCliente(login))
                 {
                     var response = await client.DeleteAsync($"{UrlNotificacao}/{notificacao.NotificationId}?prestadorId={login.CodigoPrestador}");
                     return response.IsSuccessStatusCode;
@@ -91,14 +88,6 @@ namespace AppMovel.Core.Services
                 Crashes.TrackError(e);
                 return false;
             }
-        }
-
-        static HttpClient CriarCliente(Login login)
-        {
-            var client = new HttpClient();
-            var authToken = Encoding.ASCII.GetBytes($"{login.UserName}:{login.Senha}");
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authToken));
-            return client;
         }
     }
 }

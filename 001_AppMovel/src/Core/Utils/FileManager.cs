@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Threading.Tasks;
 using AppMovel.Core.Exeception;
 using AppMovel.Models;
@@ -24,11 +22,8 @@ namespace AppMovel.Core.Utils
             if (!CrossConnectivity.Current.IsConnected)
                 throw new ConexaoException("Ocorreu um erro de comunicação com o servidor.\r\nPor favor verifique a sua conexão e tente novamente mais tarde.");
 
-            using (var client = new HttpClient())
+            using (var client = Util.CriarCliente(login))
             {
-                var authToken = Encoding.ASCII.GetBytes($"{login.UserName}:{login.Senha}");
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authToken));
-
                 HttpResponseMessage response;
                 try
                 {
